@@ -5,6 +5,8 @@ using TorneTec.Hbc.Data;
 using torneTec.EIF.Tools;
 using TorneTec.Hbc.Data.Helpers.Generator;
 using TorneTec.Hbc.Data.Management;
+using torneTec.Common.Foundation.BasicDataStructureInterfaces;
+using TorneTec.Hbc.Data.Helpers.Misc;
 
 #line 1 "Templates/torneTec_EIF_Datahandler_Parser_OccurrenceHandler_Generator.tt"
 namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Generator {
@@ -100,8 +102,7 @@ public class OccurrenceUpdaterGenerator : GeneratorBase<IObjectBase>
     public OccurrenceUpdaterGenerator(IInitializationInfo initInfo, IList args)
     {
         // These must be assigned before InitializeParam, which fetches accessors through both. The
-        // single-argument constructor never assigns them, so InitAccessors runs against null
-        // there.
+        // single-argument constructor leaves them unset, so InitAccessors takes them from the Handle.
         this.dataKernel = initInfo.BaseAccess;
         this.dataManagement = initInfo.Access;
 
@@ -116,6 +117,8 @@ public class OccurrenceUpdaterGenerator : GeneratorBase<IObjectBase>
     {
         // The handles must be registered before any accessor is fetched, because the generator and
         // relation lookups receive Handle and read them from it.
+        this.dataManagement = this.dataManagement ?? Handle.Get<Access>();
+        this.dataKernel = this.dataKernel ?? Handle.Get<Access>("DataKernel");
         Handle.Add(typeof(Access), this.dataManagement);
         Handle.Add("DataKernel", typeof(Access), this.dataKernel);
         
