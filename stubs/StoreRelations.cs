@@ -81,13 +81,10 @@ namespace TorneTec.Hbc.Data.Management {
 		}
 
 		public override IResult Remove(IEnumerable<IObjectBase> eN, IObjectBase parent) {
-			IResult result = Result.Success;
 			foreach (IObjectBase obj in eN.ToList()) {
-				if (!relation.Remove(parent, obj).Succeeded) {
-					result = Result.Error;
-				}
+				relation.Remove(parent, obj);
 			}
-			return result;
+			return Result.Success;
 		}
 	}
 
