@@ -11,7 +11,7 @@ using torneTec.EIF.Tools.Occurrence;
 using TorneTec.Hbc.Data;
 using Xunit;
 
-// The plug-in keeps static state (the adder cache, the registration flag, the parser's error state,
+// The plug-in keeps static state (the adder cache, the service ID, the parser's error state,
 // the one application root), so the tests run one after another.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -50,6 +50,13 @@ namespace Tests {
 			Assert.Equal(1u, p.Get<uint>(call, "ServiceID"));
 			Assert.Equal(new object[] { 0x4000UL, (byte)1 }, p.Operands(call));
 			Assert.Equal(p.ServiceCopyNode, p.Relation("torneTec_EIF_Addressable").Children(call).Single());
+
+			// Each project's export gets the updater once, also a second project in the same process.
+			RobotArmProject other = new RobotArmProject();
+			other.ServiceCall().Add(other.Service, other.Loop, null);
+			p.ServiceCall().Add(p.Service, p.Loop, null);
+			Assert.Equal(new[] { "torneTec_EIF_Servicehandler_ACM_dsEcuService_Updater" }, p.Get<IList<string>>(p.Base, "Processors"));
+			Assert.Equal(new[] { "torneTec_EIF_Servicehandler_ACM_dsEcuService_Updater" }, other.Get<IList<string>>(other.Base, "Processors"));
 		}
 
 		[Fact]

@@ -7,8 +7,8 @@ using System.Linq;
 
 namespace torneTec.EIF.Servicehandler.ACM.DsEcuService.Functions {
 	public class DsEcuService {
-		private static Dictionary<IObjectBase, IRelationAccessor> iRelSWModule2OccurrenceAdder = 
-            new Dictionary<IObjectBase, IRelationAccessor>();
+		private static Dictionary<Tuple<IObjectBase, Container, Container>, IRelationAccessor> iRelSWModule2OccurrenceAdder = 
+            new Dictionary<Tuple<IObjectBase, Container, Container>, IRelationAccessor>();
 
 		/// <summary>
 		/// Returns the software module under Target that matches the modules under Source. If
@@ -64,9 +64,10 @@ namespace torneTec.EIF.Servicehandler.ACM.DsEcuService.Functions {
 		}
 
 		public static IRelationAccessor GetOccurrenceAdder(Container Handle, IObjectBase iObjectSWModule, Container Flags) {
-			// The cache is static and keyed by module object, so an accessor built with an earlier
-			// Handle and Flags is handed back for later calls with different ones.
-			if (!iRelSWModule2OccurrenceAdder.ContainsKey(iObjectSWModule)) {
+			// The cache is static and keyed by module object, Handle and Flags, so each accessor
+			// keeps the settings it was built with.
+			Tuple<IObjectBase, Container, Container> key = Tuple.Create(iObjectSWModule, Handle, Flags);
+			if (!iRelSWModule2OccurrenceAdder.ContainsKey(key)) {
 				// The cache is emptied all at once when it holds more than 10 entries, so it never
 				// exceeds 11.
 				if (iRelSWModule2OccurrenceAdder.Count > 10) {
@@ -74,7 +75,7 @@ namespace torneTec.EIF.Servicehandler.ACM.DsEcuService.Functions {
 				}
 
 				iRelSWModule2OccurrenceAdder.Add(
-					iObjectSWModule, 
+					key, 
 					Handle.Get<Access>().DataAspect.GetRelationAccessor(
 						"torneTec_EIF_Datahandler_ACM_OccurrenceAdder",
 						Handle,
@@ -83,7 +84,7 @@ namespace torneTec.EIF.Servicehandler.ACM.DsEcuService.Functions {
 						Flags));
 			}
 
-			return iRelSWModule2OccurrenceAdder[iObjectSWModule];
+			return iRelSWModule2OccurrenceAdder[key];
 		}
 	}
 }

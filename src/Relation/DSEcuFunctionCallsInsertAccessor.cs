@@ -243,7 +243,9 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation {
 				// Create Service call start
 				argsAdd.Add("SetServiceNamePos", "_Start");
 				IRelationAccessor relBefore = dataManagement.DataAspect.GetRelationAccessor("torneTec_EIF_Servicehandler_ACM_dsEcuService_ServiceCall", argsAdd, initFlags);
-				relBefore.Add(ecuService, parent, obj);
+				if (!relBefore.Add(ecuService, parent, obj).Succeeded) {
+					return false;
+				}
 				// The suffix is removed so the end call can set its own value on the same
 				// container.
 				argsAdd.Remove("SetServiceNamePos");
@@ -254,7 +256,9 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation {
 				argsAdd.Add("SetServiceNamePos", "_End");
 				IRelationAccessor relAfter = dataManagement.DataAspect.GetRelationAccessor("torneTec_EIF_Servicehandler_ACM_dsEcuService_ServiceCall", argsAdd, initFlags);
 				// Inserted before the captured sibling, or at the end when next is null.
-				relAfter.Add(ecuService, parent, next);
+				if (!relAfter.Add(ecuService, parent, next).Succeeded) {
+					return false;
+				}
 			}
 			return true;
 		}

@@ -103,9 +103,9 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
 
         private Object Tool;
 
-        private static UInt16 ServiceID = 0;
+        private static UInt32 ServiceID = 0;
 
-        private static Boolean exportProcessorFlag = false;
+        private Boolean exportProcessorFlag = false;
         
         // Allowed parent entity types
         private static string[] SupportedEntityTypes = { "torneTec_EIF_SWModule_Occurrence" };
@@ -232,7 +232,6 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
             // The updater processor has to be registered always, even if an error will be returned
             if (!exportProcessorFlag)
             {
-                exportProcessorFlag = true;
                 IDataAccessor<IList<string>> iDatProcessors = RelAccessHbc.DataAspect.GetDataAccessor<IList<string>>("Processors");
                 IDataAccessor<string> iDatName = RelAccessHbc.DataAspect.GetDataAccessor<string>("Name");
 
@@ -244,13 +243,17 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
 
                 IRelationAccessor iRelTopLevel = iRelTopLevelIntern;
                 IEnumerable<IObjectBase> topNodes = iRelTopLevel.TopNodes;
-                // Only the top node named "base" gets the processor. If there is no such node,
-                // nothing is registered and the flag still stays set.
+                // Only the top node named "base" gets the processor, once. If there is no such node,
+                // nothing is registered and the next Add tries again.
                 IObjectBase defaultProjNode = topNodes.Where(e => iDatName.GetValue(e) == "base").FirstOrDefault();
                 if (defaultProjNode != null)
                 {
+                    exportProcessorFlag = true;
                     IList<string> processors = iDatProcessors.GetValue(defaultProjNode);
-                    processors.Add("torneTec_EIF_Servicehandler_ACM_dsEcuService_Updater");
+                    if (!processors.Contains("torneTec_EIF_Servicehandler_ACM_dsEcuService_Updater"))
+                    {
+                        processors.Add("torneTec_EIF_Servicehandler_ACM_dsEcuService_Updater");
+                    }
                     iDatProcessors.SetValue(defaultProjNode, processors);
                 }
             }
