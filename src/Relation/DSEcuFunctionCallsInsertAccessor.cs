@@ -31,7 +31,7 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation {
 		IDataAccessor<bool>		datIsCondIf			= null;
 		IDataAccessor<bool>		datIsCondElse		= null;
 
-		IRelationAccessor relSWMoldules		= null;
+		IRelationAccessor relSWModules		= null;
 		IRelationAccessor relOccurrences 	= null;
 		IRelationAccessor relOccurrencesInverse = null;
 		IRelationAccessor iRelObjectOriginal = null;
@@ -85,7 +85,7 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation {
 			datIsAddOnCode = dataManagement.DataAspect.GetDataAccessor<bool>("IsAddOnCode");
 			relOccurrences = dataManagement.DataAspect.GetRelationAccessor("torneTec_EIF_SWModule_Occurrence", Handle);
 			relOccurrencesInverse = dataManagement.DataAspect.GetRelationAccessor("torneTec_EIF_SWModule_OccurrenceInverse", Handle);
-			relSWMoldules = dataManagement.DataAspect.GetRelationAccessor("torneTec_EIF_SWModule", Handle);
+			relSWModules = dataManagement.DataAspect.GetRelationAccessor("torneTec_EIF_SWModule", Handle);
 			iRelObjectOriginal = dataManagement.DataAspect.GetRelationAccessor("torneTec_EIF_Datahandler_Configuration_Object_Original", Handle);
 			relDragOver = dataManagement.DataAspect.GetRelationAccessor("torneTec_EIF_GUIHandler_Dragover");
 		}  // InitMembers
@@ -101,7 +101,7 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation {
 
 		public override IEnumerable<IObjectBase> Children(IObjectBase t) {
 			// Only modules flagged as add-on code count as children.
-			return relSWMoldules.Children(t).Where(obj => datIsAddOnCode.GetValue(obj));
+			return relSWModules.Children(t).Where(obj => datIsAddOnCode.GetValue(obj));
 		}
 
 

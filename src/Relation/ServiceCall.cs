@@ -268,23 +268,23 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
             }
 
             IObjectBase parentModule = null;
-            IObjectBase orignialObject = null;
+            IObjectBase originalObject = null;
             if (iDatIsFunctionCall.GetValue(obj))
             {
                 parentModule = iDatParentSWModule.GetValue(obj);
                 IObjectBase objOccurrence = iRelOccurrence.Children(obj).First();
-                orignialObject = iRelConfigObjOriginal.Children(objOccurrence).FirstOrDefault();
+                originalObject = iRelConfigObjOriginal.Children(objOccurrence).FirstOrDefault();
             }
             else
             {
                 Flags.Add("SWModuleAdd", true);
                 // get the intstance of the module to add the new entity
                 parentModule = DsEcuService.GetDSEcuServiceSWModule(Handle, obj, parent, Flags);
-                orignialObject = obj;
+                originalObject = obj;
             }
             // An existing call whose configuration original can no longer be found is removed from
             // the parent before the failure is reported.
-            if (orignialObject == null)
+            if (originalObject == null)
             {
                 iRelFunctionCallDelete.Remove(obj, parent);
                 return new Result(false, "Original Object was not found");
@@ -302,7 +302,7 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
 
             // Prefers the configuration copy of the original when one exists, so address and type
             // are read from the copy.
-            IObjectBase original = iRelOriginalObjCopy.Children(orignialObject).FirstOrDefault() ?? orignialObject;
+            IObjectBase original = iRelOriginalObjCopy.Children(originalObject).FirstOrDefault() ?? originalObject;
             UInt64 addrss = iDatAddress.GetValue(original);
 
 
@@ -337,7 +337,7 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
 
             try
             {
-                switch (iDatEntityTypeName.GetValue(orignialObject))
+                switch (iDatEntityTypeName.GetValue(originalObject))
                 {
                     case "torneTec_EIF_SWModule_dsEcuService_Function_void_void":
                         {
@@ -428,7 +428,7 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
                     // with no generated call and no opcode sequence.
                     default:
                         {
-                            objInstance = orignialObject;
+                            objInstance = originalObject;
                             break;
                         }
                 }
@@ -437,17 +437,17 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
                 IRelationAccessor iRelAddressableAdd = RelAccessKernel.DataAspect.GetRelationAccessor("torneTec_EIF_Addressable");
                 // The new instance is linked under the same addressable node as the original, or
                 // under that node's configuration copy when one exists.
-                IObjectBase originalAddresseble = iRelAddressableAdd.Children(orignialObject).FirstOrDefault();
-                if (originalAddresseble != null)
+                IObjectBase originalAddressable = iRelAddressableAdd.Children(originalObject).FirstOrDefault();
+                if (originalAddressable != null)
                 {
-                    IObjectBase copyAddressable = iRelCopyConfig.Children(originalAddresseble).FirstOrDefault();
+                    IObjectBase copyAddressable = iRelCopyConfig.Children(originalAddressable).FirstOrDefault();
                     if (copyAddressable != null)
                     {
                         iRelAddressableAdd.Add(copyAddressable, objInstance);
                     }
                     else
                     {
-                        iRelAddressableAdd.Add(originalAddresseble, objInstance);
+                        iRelAddressableAdd.Add(originalAddressable, objInstance);
                     }
                 }
 
