@@ -163,8 +163,8 @@ public override IEnumerable<IObjectBase> GenerateMultiple1(int n, IList args) {
 	var topNodes = iRelOccurrences.TopNodes;
 
 	//--- OccurrenceTypeName
-	byte iPortOccurrenceOffset;
-	ushort iPortOccurrenceValue;
+	byte uint8ServiceID;
+	ushort uint16ServiceID;
 	
 
 	foreach(var child in topNodes) {
@@ -175,18 +175,18 @@ public override IEnumerable<IObjectBase> GenerateMultiple1(int n, IList args) {
 					case "torneTec_EIF_SWModule_dsEcuService_FunctionCall_void_UInt8":
 						// The 32-bit ServiceID is cast unchecked to byte, so only its low 8 bits
 						// reach the updater; a value of 0x1A3 arrives as 0xA3.
-						iPortOccurrenceOffset = (byte)iDatServiceID.GetValue(child);
+						uint8ServiceID = (byte)iDatServiceID.GetValue(child);
 					
-					       iGenOccurrenceUpdater.Generate(child, new object[] { iPortOccurrenceOffset });
+					       iGenOccurrenceUpdater.Generate(child, new object[] { uint8ServiceID });
 						
 						break;
 					case "torneTec_EIF_SWModule_dsEcuService_FunctionCall_void_UInt16":
 						// Unchecked cast keeps the low 16 bits; a ServiceID of 0x12345 is passed
 						// on as 0x2345. The argument is boxed as ushort, so the updater sees a
 						// different runtime type than in the UInt8 case.
-						iPortOccurrenceValue = (ushort)iDatServiceID.GetValue(child);
+						uint16ServiceID = (ushort)iDatServiceID.GetValue(child);
 					
-					       iGenOccurrenceUpdater.Generate(child, new object[] { iPortOccurrenceValue });
+					       iGenOccurrenceUpdater.Generate(child, new object[] { uint16ServiceID });
 						
 						break;
 					default:

@@ -225,16 +225,16 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation {
 
 			// InsertPosition is matched ignoring case. "above" inserts only the start call,
 			// "below" only the end call. Empty or any other value inserts both.
-			string firstKeyword = Handle.Get<string>("InsertPosition");
+			string insertPosition = Handle.Get<string>("InsertPosition");
 
 			bool addBefore = true;
 			bool addAfter = true;
-			if (!string.IsNullOrEmpty(firstKeyword)) {
-				firstKeyword = firstKeyword.ToLower();
-				if (firstKeyword == "above") {
+			if (!string.IsNullOrEmpty(insertPosition)) {
+				insertPosition = insertPosition.ToLower();
+				if (insertPosition == "above") {
 					addAfter = false;
 				}
-				if (firstKeyword == "below") {
+				if (insertPosition == "below") {
 					addBefore = false;
 				}
 			}
