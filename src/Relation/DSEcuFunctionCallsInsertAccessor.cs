@@ -11,7 +11,6 @@ using TorneTec.Hbc.Data.Helpers.Misc;
 using TorneTec.Hbc.Data.Helpers.RelationAccessor;
 using TorneTec.Hbc.Data.IAccessorAccessExtensions;
 using TorneTec.Hbc.Data.Management;
-using System.Collections.Generic;
 using TorneTec.Hbc.Data.Management.Activator;
 using torneTec.EIF.Tools;
 using torneTec.Common.Foundation.BasicDataStructureInterfaces;

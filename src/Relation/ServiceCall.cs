@@ -235,13 +235,12 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
                 IDataAccessor<IList<string>> iDatProcessors = RelAccessHbc.DataAspect.GetDataAccessor<IList<string>>("Processors");
                 IDataAccessor<string> iDatName = RelAccessHbc.DataAspect.GetDataAccessor<string>("Name");
 
-                IRelationAccessor iRelTopLevelIntern = Handle.Get<IRelationAccessor>("torneTec_EIF_Exporter");
-                if (iRelTopLevelIntern == null)
+                IRelationAccessor iRelTopLevel = Handle.Get<IRelationAccessor>("torneTec_EIF_Exporter");
+                if (iRelTopLevel == null)
                 {
-                    iRelTopLevelIntern = RelAccessHbc.DataAspect.GetRelationAccessor("torneTec_EIF_Exporter", Handle);
+                    iRelTopLevel = RelAccessHbc.DataAspect.GetRelationAccessor("torneTec_EIF_Exporter", Handle);
                 }
 
-                IRelationAccessor iRelTopLevel = iRelTopLevelIntern;
                 IEnumerable<IObjectBase> topNodes = iRelTopLevel.TopNodes;
                 // Only the top node named "base" gets the processor, once. If there is no such node,
                 // nothing is registered and the next Add tries again.
@@ -303,7 +302,6 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
             // Prefers the configuration copy of the original when one exists, so address and type
             // are read from the copy.
             IObjectBase original = iRelOriginalObjCopy.Children(originalObject).FirstOrDefault() ?? originalObject;
-            UInt64 addrss = iDatAddress.GetValue(original);
 
 
             // Reset on every call and then raised while the sorted IDs run 1, 2, 3 without a gap.
@@ -370,10 +368,10 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
                             {
                                 // Values above 255 are clamped to 255 rather than wrapped, so a
                                 // full range reuses 255 and raises no error.
-                                uint8ServiceID = (ServiceID > 255) ? (byte)255 : (byte)ServiceID;
+                                uint8ServiceID = (ServiceID > byte.MaxValue) ? byte.MaxValue : (byte)ServiceID;
                             }
 
-                            objInstance = ServiceCallGenerator.Generate(original, (byte)uint8ServiceID);
+                            objInstance = ServiceCallGenerator.Generate(original, uint8ServiceID);
                             IObjectBase opcode = OpcodeSequenceGenerator.Generate(iDatType.GetValue(original), new List<Object> { iDatAddress.GetValue(original), uint8ServiceID });
 
                             if (objInstance == null)
@@ -399,17 +397,17 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
                             {
                                 // Clamped first so the cast cannot wrap, for example 65536 would
                                 // otherwise turn into 0.
-                                uint16ServiceID = (ServiceID > 65535) ? (ushort)65535 : (ushort)ServiceID;
+                                uint16ServiceID = (ServiceID > ushort.MaxValue) ? ushort.MaxValue : (ushort)ServiceID;
                             }
 
                             // The check uses the computed ServiceID even when the object is an
                             // existing call whose own ID is kept. The Result returned here comes
                             // before anything is generated.
-                            if (ServiceID > 65535)
+                            if (ServiceID > ushort.MaxValue)
                             {
                                 return new Result(false, "Service ID Out of range");
                             }
-                            objInstance = ServiceCallGenerator.Generate(original, (UInt16)uint16ServiceID);
+                            objInstance = ServiceCallGenerator.Generate(original, uint16ServiceID);
                             IObjectBase opcode = OpcodeSequenceGenerator.Generate(iDatType.GetValue(original), new List<Object> { iDatAddress.GetValue(original), uint16ServiceID });
 
                             if (objInstance == null)
@@ -525,8 +523,6 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
 
         public override IResult CanRemove(System.Collections.Generic.IEnumerable<IObjectBase> eN, IObjectBase parent)
         {
-            Access RelAccessHbc = Handle.Get<Access>();
-  
             foreach (IObjectBase entity in eN)
             {
                 // Every entity must be a function-call type. A single entity of another type
@@ -559,7 +555,6 @@ namespace torneTec.EIF.Servicehandler.ACM.dsEcuService.Relation
 
         public override IResult Remove(System.Collections.Generic.IEnumerable<IObjectBase> eN, IObjectBase parent)
         {
-            Access RelAccessHbc = Handle.Get<Access>();
             // The removal checks are run again here, because callers may call Remove without
             // calling CanRemove first.
             IResult query = this.CanRemove(eN, parent);
